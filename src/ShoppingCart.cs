@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.Hosting;
 
-using Common;
+using static DORROVIA.OBDEREL.BusinessLogicLayer.Common;
 using DataAccess;
 using System.Web;
 using DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl;

@@ -5,7 +5,7 @@ using System.Web.Security;
 using System.Data.SqlClient;
 using DataAccess;
 
-using Common;
+using static DORROVIA.OBDEREL.BusinessLogicLayer.Common;
 
 using System.Data.SqlTypes;
 

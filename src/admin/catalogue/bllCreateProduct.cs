@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using DataAccess;
 using System.Data.SqlClient;
-using Common;
+using static DORROVIA.OBDEREL.BusinessLogicLayer.Common;
 
 namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.catalogue
 {

@@ -7,8 +7,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using DORROVIA.OBDEREL.Common;
-using DORROVIA.OBDEREL.DataAccess;
+using static DORROVIA.OBDEREL.BusinessLogicLayer.Common;
+using DataAccess;
 
 namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl
 {

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using DataAccess;
-using Common;
+using static DORROVIA.OBDEREL.BusinessLogicLayer.Common;
 
 namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl
 {

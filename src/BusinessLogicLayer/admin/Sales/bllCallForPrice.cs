@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using DBAccess = DataAccess.DBAccess;
 using DORROVIA.OBDEREL.BusinessLogicLayer;
-using DORROVIA.OBDEREL.BusinessLogicLayer.Common; 
+using static DORROVIA.OBDEREL.BusinessLogicLayer.Common; 
 
 namespace BusinessLogicLayer.admin.Sales
 {
