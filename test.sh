@@ -1,7 +1,25 @@
 #!/usr/bin/env bash
-# Builds the library and its tests, then runs the tests under Mono.
+# Builds the library and its tests, starts a private MariaDB and the SQL Server stand-in, runs the
+# tests under Mono, then stops what it started.
 set -euo pipefail
 cd "$(dirname "$0")"
+run=$(mktemp -d /tmp/shop-test.XXXXXX)
+pids=()
+cleanup() { kill "${pids[@]}" 2>/dev/null || true; wait 2>/dev/null || true; rm -rf "$run"; }
+trap cleanup EXIT
+sql=(--no-defaults -h127.0.0.1 -P33061 -uroot)
+
+mariadb-install-db --no-defaults --datadir="$run/data" --user=root --auth-root-authentication-method=normal >"$run/install.log"
+mariadbd --no-defaults --datadir="$run/data" --socket="$run/mysqld.sock" --pid-file="$run/mysqld.pid" \
+  --bind-address=127.0.0.1 --port=33061 --lower-case-table-names=1 --user=root >"$run/mariadb.log" 2>&1 &
+pids+=($!)
+dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q
 dotnet build tests/Tests.csproj -nologo -v q
+for _ in $(seq 60); do mariadb "${sql[@]}" -e "SELECT 1" >/dev/null 2>&1 && break; sleep 1; done
+bash db/load.sh shop "${sql[@]}"
+dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 "Server=127.0.0.1;Port=33061;User ID=root;Database=shop" &
+pids+=($!)
+for _ in $(seq 30); do (echo >/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sleep 1; done
+
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 mono "$runner" tests/bin/Debug/net48/BusinessLogicLayer.Tests.dll -parallel none
