@@ -114,3 +114,6 @@ CREATE TABLE Test (Id VARCHAR(100), CreatedOn DATETIME DEFAULT CURRENT_TIMESTAMP
 -- The roles the code names by id (admin users are those of roles 1000 and 1026), and the customers' role.
 INSERT INTO UserRoles (Id, Name, Description, Status) VALUES
   (1, 'Customer', 'Shop customers', 1), (1000, 'Administrator', 'Full access', 1), (1026, 'Manager', 'Shop manager', 1);
+
+-- The call-for-price reply template that the mail configuration screen edits.
+INSERT INTO MailTemplate (Id, Name, Content) VALUES (1, 'Call for price reply', 'Dear customer, the price of the product is ...');

@@ -18,3 +18,22 @@ public static class Db
 
     public static Common.AppResultSet Result() { return new Common.AppResultSet(); }
 }
+
+/// <summary>Test helper: the host's part, HttpContext.Current with a session, as ASP.NET sets it for a page.</summary>
+public static class Host
+{
+    public static void Session(object userId)
+    {
+        // Mono's System.Web swaps in a web configuration system that needs a hosting environment;
+        // outside one the program's own config (App.config) stays in force.
+        var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+        object programConfig = configSystem.GetValue(null);
+        var context = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://localhost/", ""), new System.Web.HttpResponse(new System.IO.StringWriter()));
+        var session = new System.Web.SessionState.HttpSessionStateContainer("test", new System.Web.SessionState.SessionStateItemCollection(),
+            new System.Web.HttpStaticObjectsCollection(), 20, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false);
+        System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(context, session);
+        context.Session["DORROVIA.DIAMOND.ID"] = userId;
+        System.Web.HttpContext.Current = context;
+        configSystem.SetValue(null, programConfig);
+    }
+}
