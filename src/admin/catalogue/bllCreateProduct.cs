@@ -220,8 +220,8 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.catalogue
                 sqlparam[24].Value = structProduct.symmetry;
                 sqlparam[25].Value = structProduct.polish;
                 sqlparam[26].Value = structProduct.fluorescence;
-                sqlparam[27].Value = structProduct.HandlingInstruction;
-                sqlparam[28].Value = structProduct.AvailableDiscount;
+                sqlparam[28].Value = structProduct.HandlingInstruction;
+                sqlparam[27].Value = structProduct.AvailableDiscount;
                 sqlparam[29].Value = structProduct.metal;
                 sqlparam[30].Value = structProduct.size;
                 sqlparam[31].Value = structProduct.CategoryId;
