@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
-# Builds the library and its tests, starts a private MariaDB and the SQL Server stand-in, runs the
-# tests under Mono, then stops what it started.
+# Builds the library and its tests, starts a private MariaDB, the SQL Server stand-in and an SMTP
+# server (aiosmtpd, into a Maildir), runs the tests under Mono, then stops what it started.
 set -euo pipefail
 cd "$(dirname "$0")"
 run=$(mktemp -d /tmp/shop-test.XXXXXX)
@@ -20,6 +20,11 @@ bash db/load.sh shop "${sql[@]}"
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 "Server=127.0.0.1;Port=33061;User ID=root;Database=shop" &
 pids+=($!)
 for _ in $(seq 30); do (echo >/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sleep 1; done
+
+mkdir -p "$run/mail/tmp" "$run/mail/new" "$run/mail/cur"
+/usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox "$run/mail" &
+pids+=($!)
+export SHOP_MAILBOX="$run/mail/new"
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 mono "$runner" tests/bin/Debug/net48/BusinessLogicLayer.Tests.dll -parallel none
