@@ -61,14 +61,21 @@ namespace SqlServerStandIn
                     {
                         case 0x12: Send(PreLoginResponse()); break;
                         case 0x10: Send(Login()); break;
-                        case 0x01: Send(Batch(Encoding.Unicode.GetString(message, SkipHeaders(message), message.Length - SkipHeaders(message)))); break;
+                        case 0x01:
+                            int start = SkipHeaders(message);
+                            Send(Batch(Encoding.Unicode.GetString(message, start, message.Length - start)));
+                            break;
                         case 0x03: Send(Rpc(new Reader(message, SkipHeaders(message)))); break;
                         case 0x06: var w = new Tokens(); w.Done(0xFD, 0x20, 0); Send(w); break;
                         default: var d = new Tokens(); d.Done(0xFD, 0, 0); Send(d); break;
                     }
                 }
             }
-            catch (IOException) { }
+            catch (Exception e)
+            {
+                if (!(e is IOException))
+                    Console.Error.WriteLine("Session ended: " + e.Message);
+            }
             finally
             {
                 db?.Dispose();
