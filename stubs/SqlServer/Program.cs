@@ -441,7 +441,11 @@ namespace SqlServerStandIn
         }
     }
 
-    /// <summary>A TDS TYPE_INFO: how a parameter or a column is sent, and its values read or written.</summary>
+    /// <summary>
+    /// A TDS TYPE_INFO: how a parameter or a column is sent, and its values read or written. Only the
+    /// types the library's parameters use (Int, BigInt, Float, Decimal, Char, VarChar, NVarChar,
+    /// DateTime) and the column types below.
+    /// </summary>
     internal class TypeInfo
     {
         public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
@@ -452,7 +456,7 @@ namespace SqlServerStandIn
         public byte Precision;
         public byte Scale;
 
-        private bool Plp => Length == 0xFFFF && (Type == 0xA7 || Type == 0xAF || Type == 0xE7 || Type == 0xEF || Type == 0xA5 || Type == 0xAD);
+        private bool Plp => Length == 0xFFFF && (Type == 0xA7 || Type == 0xAF || Type == 0xE7 || Type == 0xEF);
         private bool Unicode => Type == 0xE7 || Type == 0xEF;
 
         public static TypeInfo ForColumn(Type type, int scale)
@@ -472,18 +476,12 @@ namespace SqlServerStandIn
             var t = new TypeInfo { Type = r.Byte() };
             switch (t.Type)
             {
-                case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
+                case 0x26: case 0x68: case 0x6D: case 0x6F:
                     t.Length = r.Byte(); break;
                 case 0x6A: case 0x6C:
                     t.Length = r.Byte(); t.Precision = r.Byte(); t.Scale = r.Byte(); break;
                 case 0xA7: case 0xAF: case 0xE7: case 0xEF:
                     t.Length = r.UShort(); r.Bytes(5); break;
-                case 0xA5: case 0xAD:
-                    t.Length = r.UShort(); break;
-                case 0x29: case 0x2A: case 0x2B:
-                    t.Scale = r.Byte(); break;
-                case 0x28:
-                    break;
                 default:
                     throw new NotSupportedException("TDS type 0x" + t.Type.ToString("X2"));
             }
@@ -503,26 +501,9 @@ namespace SqlServerStandIn
             }
             switch (Type)
             {
-                case 0xA7: case 0xAF: case 0xE7: case 0xEF: case 0xA5: case 0xAD:
+                case 0xA7: case 0xAF: case 0xE7: case 0xEF:
                     int length = r.UShort();
                     return length == 0xFFFF ? null : Decode(r.Bytes(length));
-                case 0x2A:
-                    {
-                        int n = r.Byte();
-                        if (n == 0) return null;
-                        byte[] b = r.Bytes(n);
-                        byte[] time = new byte[8];
-                        Array.Copy(b, time, n - 3);
-                        long ticks = BitConverter.ToInt64(time, 0) * (long)Math.Pow(10, 7 - Scale);
-                        return new DateTime(1, 1, 1).AddDays(b[n - 3] | (b[n - 2] << 8) | (b[n - 1] << 16)).AddTicks(ticks);
-                    }
-                case 0x28:
-                    {
-                        int n = r.Byte();
-                        if (n == 0) return null;
-                        byte[] b = r.Bytes(3);
-                        return new DateTime(1, 1, 1).AddDays(b[0] | (b[1] << 8) | (b[2] << 16));
-                    }
             }
             int size = r.Byte();
             if (size == 0)
@@ -536,8 +517,6 @@ namespace SqlServerStandIn
                     return v[0] != 0;
                 case 0x6D:
                     return size == 4 ? BitConverter.ToSingle(v, 0) : (object)BitConverter.ToDouble(v, 0);
-                case 0x6E:
-                    return size == 4 ? BitConverter.ToInt32(v, 0) / 10000m : (((long)BitConverter.ToInt32(v, 0) << 32) | BitConverter.ToUInt32(v, 4)) / 10000m;
                 case 0x6F:
                     return Epoch.AddDays(BitConverter.ToInt32(v, 0)).AddMilliseconds(BitConverter.ToUInt32(v, 4) * 10 / 3.0);
                 case 0x6A: case 0x6C:
@@ -547,16 +526,12 @@ namespace SqlServerStandIn
                         decimal value = (decimal)new BigInteger(magnitude) / (decimal)BigInteger.Pow(10, Scale);
                         return v[0] == 1 ? value : -value;
                     }
-                case 0x24:
-                    return new Guid(v);
             }
             return null;
         }
 
         private object Decode(byte[] bytes)
         {
-            if (Type == 0xA5 || Type == 0xAD)
-                return bytes;
             return Unicode ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes);
         }
 
@@ -569,12 +544,6 @@ namespace SqlServerStandIn
                     w.Byte((byte)Length); w.Byte(Precision); w.Byte(Scale); break;
                 case 0xA7: case 0xAF: case 0xE7: case 0xEF:
                     w.Short(Length); w.Bytes(Collation); break;
-                case 0xA5: case 0xAD:
-                    w.Short(Length); break;
-                case 0x29: case 0x2A: case 0x2B:
-                    w.Byte(Scale); break;
-                case 0x28:
-                    break;
                 default:
                     w.Byte((byte)Length); break;
             }
@@ -583,16 +552,15 @@ namespace SqlServerStandIn
         /// <summary>Writes a MariaDB value in this type, converting it as SQL Server would.</summary>
         public void WriteValue(Tokens w, object value)
         {
-            if (value is byte[] raw && Type != 0xA5 && Type != 0xAD)
+            if (value is byte[] raw)
                 value = Encoding.UTF8.GetString(raw);
             if (value is DateOnly date)
                 value = date.ToDateTime(TimeOnly.MinValue);
             switch (Type)
             {
-                case 0xA7: case 0xAF: case 0xE7: case 0xEF: case 0xA5: case 0xAD:
+                case 0xA7: case 0xAF: case 0xE7: case 0xEF:
                     {
                         byte[] bytes = value == null ? null
-                            : value is byte[] b ? b
                             : Unicode ? Encoding.Unicode.GetBytes(Text(value)) : Encoding.Latin1.GetBytes(Text(value));
                         if (Plp)
                         {
