@@ -230,8 +230,6 @@ namespace SqlServerStandIn
                 sent.Add(p);
             }
             procedure = procedure.Replace("[", "").Replace("]", "");
-            if (procedure.StartsWith("dbo.", StringComparison.OrdinalIgnoreCase))
-                procedure = procedure.Substring(4);
 
             var w = new Tokens();
             try
