@@ -7,18 +7,17 @@ public class CommonTests
     [Fact]
     public void DuplicateCheck()
     {
-        Db.Exec("INSERT INTO Category (Name) VALUES ('Pendants')");
-        long id = Db.LastId("Category");
         var result = Db.Result();
+        new bllCreateCategory().saveCategory(new bllCreateCategory.structCategory { Name = "Rings\\Bands" }, ref result, out int id);
         var common = new Common();
-        Assert.True(common.IsExistRecord("Category", "Name", "Pendants", ref result, "1=1"));
-        Assert.False(common.IsExistRecord("Category", "Name", "Pendants", ref result, "Id<>" + id));
+        Assert.True(common.IsExistRecord("Category", "Name", "Rings\\Bands", ref result, "1=1"));
+        Assert.False(common.IsExistRecord("Category", "Name", "Rings\\Bands", ref result, "Id<>" + id));
         Assert.True(common.IsExistRecord("Category", "Name", "", ref result, "Id=" + id));
 
         var product = new bllCreateProduct();
-        Assert.True(product.IsExistRecordForSingleColumn("Category", "Name", "Pendants", ref result));
+        Assert.True(product.IsExistRecordForSingleColumn("Category", "Name", "Rings\\Bands", ref result));
         Assert.False(product.IsExistRecordForSingleColumn("Category", "Name", "O'Brien", ref result));
-        Assert.False(product.IsExistRecordForSingleColumn("Category", "Name", "Pendants", ref result, "Id<>" + id));
+        Assert.False(product.IsExistRecordForSingleColumn("Category", "Name", "Rings\\Bands", ref result, "Id<>" + id));
         Assert.True(result.success);
     }
 

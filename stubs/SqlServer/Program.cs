@@ -447,6 +447,8 @@ namespace SqlServerStandIn
     internal class TypeInfo
     {
         public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        /// <summary>The code page of <see cref="Collation"/> (SQL_Latin1_General_CP1): non-Unicode text.</summary>
+        public static readonly Encoding CodePage1252 = CodePagesEncodingProvider.Instance.GetEncoding(1252);
         private static readonly DateTime Epoch = new DateTime(1900, 1, 1);
 
         public byte Type;
@@ -530,7 +532,7 @@ namespace SqlServerStandIn
 
         private object Decode(byte[] bytes)
         {
-            return Unicode ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes);
+            return Unicode ? Encoding.Unicode.GetString(bytes) : CodePage1252.GetString(bytes);
         }
 
         public void Write(Tokens w)
@@ -559,7 +561,7 @@ namespace SqlServerStandIn
                 case 0xA7: case 0xAF: case 0xE7: case 0xEF:
                     {
                         byte[] bytes = value == null ? null
-                            : Unicode ? Encoding.Unicode.GetBytes(Text(value)) : Encoding.Latin1.GetBytes(Text(value));
+                            : Unicode ? Encoding.Unicode.GetBytes(Text(value)) : CodePage1252.GetBytes(Text(value));
                         if (Plp)
                         {
                             if (bytes == null) { w.Long(-1); return; }

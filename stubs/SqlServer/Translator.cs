@@ -15,7 +15,7 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "IFNULL(", Options);
             sql = Regex.Replace(sql, @"\bGETDATE\s*\(\s*\)", "NOW()", Options);
             sql = Regex.Replace(sql, @"\bAS\s+VARCHAR\b(\s*\(\s*\d+\s*\))?", "AS CHAR", Options);
-            sql = Regex.Replace(sql, @"(=|\bTHEN|\bELSE)\s*'(true|false)'", m => m.Groups[1].Value + " " + (m.Groups[2].Value.ToLower() == "true" ? "1" : "0"), Options);
+            sql = Regex.Replace(sql, @"(\b(?:Locked|LoggedIn)\s*=|\bTHEN|\bELSE)\s*'(true|false)'", m => m.Groups[1].Value + " " + (m.Groups[2].Value.ToLower() == "true" ? "1" : "0"), Options);
             sql = Concatenation(sql);
             sql = Regex.Replace(sql, @"(?<![`\[])\bMaxValue\b", "`MaxValue`", Options);
             Match top = Regex.Match(sql, @"^\s*SELECT\s+TOP\s+(\d+)\s", Options);
@@ -81,7 +81,10 @@ namespace SqlServerStandIn
             throw new FormatException("Unbalanced parentheses in: " + sql);
         }
 
-        /// <summary>A + beside a string literal joins strings: MariaDB's || in sql_mode MSSQL.</summary>
+        /// <summary>
+        /// A + beside a string literal joins strings: MariaDB's || in sql_mode MSSQL. A backslash in a
+        /// literal is plain text to SQL Server, so it is doubled for MariaDB.
+        /// </summary>
         private static string Concatenation(string sql)
         {
             var result = new StringBuilder();
@@ -93,7 +96,7 @@ namespace SqlServerStandIn
                     int end = i + 1;
                     while (end < sql.Length && (sql[end] != '\'' || (end + 1 < sql.Length && sql[end + 1] == '\'')))
                         end += sql[end] == '\'' ? 2 : 1;
-                    result.Append(sql, i, Math.Min(end + 1, sql.Length) - i);
+                    result.Append(sql.Substring(i, Math.Min(end + 1, sql.Length) - i).Replace("\\", "\\\\"));
                     i = end;
                     continue;
                 }
