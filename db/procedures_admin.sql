@@ -116,8 +116,17 @@ END$$
 CREATE PROCEDURE InsUpdUserRoleRights(IN Call_Type BIGINT, IN User_Role_Id BIGINT, IN Rights_Id BIGINT, IN Action_Id BIGINT,
   IN Rights_Type CHAR(1), IN UserId BIGINT)
 BEGIN
-  INSERT INTO UserActionRights (UserRoleId, RightsId, ActionId, Type, CreatedBy)
-  VALUES (User_Role_Id, Rights_Id, Action_Id, Rights_Type, UserId);
+  -- 'A' closes a role's save: the role's users get copies of its 'R' rows in place of their 'U' rows.
+  IF Rights_Type = 'A' THEN
+    DELETE r FROM UserActionRights r INNER JOIN `User` u ON u.Id = r.UserRoleId WHERE u.RoleId = User_Role_Id AND r.Type = 'U';
+    INSERT INTO UserActionRights (UserRoleId, RightsId, ActionId, Type, CreatedBy)
+    SELECT u.Id, r.RightsId, r.ActionId, 'U', UserId
+    FROM `User` u INNER JOIN UserActionRights r ON r.UserRoleId = User_Role_Id AND r.Type = 'R'
+    WHERE u.RoleId = User_Role_Id;
+  ELSE
+    INSERT INTO UserActionRights (UserRoleId, RightsId, ActionId, Type, CreatedBy)
+    VALUES (User_Role_Id, Rights_Id, Action_Id, Rights_Type, UserId);
+  END IF;
 END$$
 
 CREATE PROCEDURE InsUpdUserRole(IN Id BIGINT, IN Call_Type INT, IN Name VARCHAR(100), IN Description VARCHAR(100), IN User_Id BIGINT)

@@ -34,6 +34,7 @@ BEGIN
   IF Call_Type = 2 THEN
     INSERT INTO OrderDetails (OrderId, ProductId, AttributeId, Quantity, UnitPrice, TotalPrice, RealPrice, Discount)
     VALUES (OrderId, ProductId, AttributeId, Quantity, UnitPrice, TotalPrice, RealPrice, Discount);
+    UPDATE ProductMetalSizeDetails m SET m.Quantity = m.Quantity - Quantity WHERE m.Id = AttributeId;
   ELSE
     UPDATE OrderDetails d SET d.OrderId = OrderId, d.ProductId = ProductId, d.AttributeId = AttributeId, d.Quantity = Quantity,
       d.UnitPrice = UnitPrice, d.TotalPrice = TotalPrice, d.RealPrice = RealPrice, d.Discount = Discount
@@ -72,6 +73,7 @@ CREATE PROCEDURE InsUpdUser_ForUser(IN Call_Type INT, IN call_Mode INT, IN Id BI
 BEGIN
   IF Call_Type = 3 THEN
     UPDATE `User` u SET u.FirstName = First_Name, u.LastName = Last_Name, u.EmailAddress = Email,
+      u.LoginId = IFNULL(NULLIF(LoginId, ''), u.LoginId),
       u.Password = IF(IFNULL(Password, '') = '', u.Password, Password), u.AddressLine1 = Address_Line1,
       u.AddressLine2 = Address_Line2, u.City = City, u.Postal = Postal, u.State = State, u.Country = Country,
       u.PrimaryPhone = Primary_Phone, u.ModifiedOn = NOW()

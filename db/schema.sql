@@ -115,5 +115,14 @@ CREATE TABLE Test (Id VARCHAR(100), CreatedOn DATETIME DEFAULT CURRENT_TIMESTAMP
 INSERT INTO UserRoles (Id, Name, Description, Status) VALUES
   (1, 'Customer', 'Shop customers', 1), (1000, 'Administrator', 'Full access', 1), (1026, 'Manager', 'Shop manager', 1);
 
+-- The product attributes (the diamond attributes and the variants' metal, size and length), the actions
+-- and one right per admin area, which the admin screens list and nothing in the library writes.
+INSERT INTO Attribute (Name) VALUES ('DiamondType'), ('Cut'), ('Color'), ('Clarity'), ('Symmetry'), ('Polish'),
+  ('Fluorescence'), ('Metal'), ('Size'), ('Length');
+INSERT INTO Action (Name, IsActive) VALUES ('View', 1), ('Add', 1), ('Edit', 1), ('Delete', 1);
+INSERT INTO ActionRights (Name, RightCategory, IsActive) VALUES ('Catalogue', 'Admin', 1), ('Sales', 'Admin', 1),
+  ('Customers', 'Admin', 1), ('Feedback', 'Admin', 1), ('Reports', 'Admin', 1), ('User management', 'Admin', 1),
+  ('Masters', 'Admin', 1);
+
 -- The call-for-price reply template that the mail configuration screen edits.
 INSERT INTO MailTemplate (Id, Name, Content) VALUES (1, 'Call for price reply', 'Dear customer, the price of the product is ...');

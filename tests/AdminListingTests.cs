@@ -57,13 +57,13 @@ public class AdminListingTests
     [Fact]
     public void DiamondAttributesReadAndDelete()
     {
-        Db.Exec("INSERT INTO Attribute (Name) VALUES ('Clarity')");
+        Db.Exec("INSERT INTO Attribute (Name) VALUES ('Shape')");
         long attributeId = Db.LastId("Attribute");
         Db.Exec("INSERT INTO DiamondAttribute (Name, AttributeId) VALUES ('VS1', " + attributeId + ")");
         long id = Db.LastId("DiamondAttribute");
         var attributes = new bllDiamondAttribute();
         var result = Db.Result();
-        Assert.Equal(attributeId, attributes.getAttributeID(ref result, "Clarity").Rows[0]["Id"]);
+        Assert.Equal(attributeId, attributes.getAttributeID(ref result, "Shape").Rows[0]["Id"]);
         Assert.Equal("VS1", attributes.getAttribute(ref result, (int)id).Tables[0].Rows[0]["Name"]);
         Assert.Single(attributes.getAttribute(ref result, 0, (int)attributeId).Tables[0].Rows);
         Assert.Contains(attributes.getAttribute(ref result).Tables[0].Rows.Cast<DataRow>(), r => r["Name"].ToString() == "VS1");

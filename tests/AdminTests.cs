@@ -26,8 +26,7 @@ public class AdminTests
         attributes.saveAttribute(new bllDiamondAttribute.StructAttribute { Call_Type = 3, ID = id, Name = "Oval brilliant", AttributeID = 31, UserId = 1000 }, ref result);
         Assert.True(result.success);
         Assert.Equal("Oval brilliant", attributes.getAttribute(ref result, id).Tables[0].Rows[0]["Name"]);
-        Db.Exec("INSERT INTO Attribute (Name) VALUES ('Shape')");
-        Assert.Equal(Db.LastId("Attribute"), attributes.getAttributeID(ref result, "Shape").Rows[0]["Id"]);
+        Assert.Single(attributes.getAttributeID(ref result, "Metal").Rows);
     }
 
     [Fact]
@@ -81,23 +80,25 @@ public class AdminTests
         int role = (int)Db.LastId("UserRoles");
         Db.Exec("INSERT INTO ActionRights (Name, PageName, RightCategory, IsActive) VALUES ('Orders', 'orders.aspx', 'Sales', 1)");
         long right = Db.LastId("ActionRights");
-        Db.Exec("INSERT INTO Action (Name, IsActive) VALUES ('Add', 1), ('Edit', 1)");
-        long edit = Db.LastId("Action");
+        Db.Exec("INSERT INTO [User] (FirstName, LoginId, RoleId) VALUES ('Rhea', 'rhea', " + role + ")");
+        int userId = (int)Db.LastId("[User]");
         var rights = new bllApplyRights();
         var result = Db.Result();
-        rights.saveRoleRights(role, right.ToString(), (edit - 1) + "," + edit, 1000, ref result);
+        DataRow[] actions = rights.getAllAction(ref result).Tables[0].Rows.Cast<DataRow>().ToArray();
+        string add = actions.Single(r => r["Name"].ToString() == "Add")["Id"].ToString(), edit = actions.Single(r => r["Name"].ToString() == "Edit")["Id"].ToString();
+        rights.saveRoleRights(role, right.ToString(), add + "," + edit, 1000, ref result);
         Assert.True(result.success);
         DataRow[] granted = rights.FetchAllRights(role, "R", "orders.aspx", ref result).Tables[0].Rows.Cast<DataRow>().ToArray();
         Assert.Equal(new[] { "Add", "Edit" }, granted.Select(r => r["ActionName"].ToString()));
-        Assert.Equal(3, rights.getUserRoleRights(role, "R", ref result).Tables[0].Rows.Count + rights.getUserRoleRights(role, "A", ref result).Tables[0].Rows.Count);
+        Assert.Empty(rights.getUserRoleRights(role, "A", ref result).Tables[0].Rows);
+        Assert.Equal(new[] { "Add", "Edit" }, rights.FetchAllRights(userId, "U", "", ref result).Tables[0].Rows.Cast<DataRow>().Select(r => r["ActionName"].ToString()));
         Assert.Contains(rights.getAllRights("Sales", ref result).Tables[0].Rows.Cast<DataRow>(), r => r["Name"].ToString() == "Orders" && Convert.ToInt64(r["ParentRightsId"]) == 0);
-        Assert.Contains(rights.getAllAction(ref result).Tables[0].Rows.Cast<DataRow>(), r => r["Name"].ToString() == "Edit");
+        Assert.Equal(7, rights.getAllRights("Admin", ref result).Tables[0].Rows.Count);
         Assert.Contains(rights.getAllRoles(ref result).Tables[0].Rows.Cast<DataRow>(), r => r["Name"].ToString() == "Rights role");
 
-        Db.Exec("INSERT INTO [User] (FirstName, LoginId, RoleId) VALUES ('Rhea', 'rhea', " + role + ")");
-        int userId = (int)Db.LastId("[User]");
         Assert.Equal("Rights role", rights.getAllRoles(userId, ref result).Tables[0].Rows[0]["Name"]);
-        rights.saveUserRights(userId, right.ToString(), edit.ToString(), ref result);
+        rights.DeleteRoleRights(userId, "U", ref result);
+        rights.saveUserRights(userId, right.ToString(), edit, ref result);
         Assert.Single(rights.FetchAllRights(userId, "U", "", ref result).Tables[0].Rows);
 
         rights.DeleteRoleRights(role, "R", ref result);

@@ -56,7 +56,8 @@ public class CustomerSiteTests
         long userId = Customer("order.placer@example.com");
         Host.Session(userId);
         var cart = new ShoppingCart();
-        DataTable table = Cart((Variant("Order ring", 100m, 9), 2, 100m), (Variant("Order pin", 50m, 9), 1, 50m));
+        long ring = Variant("Order ring", 100m, 9);
+        DataTable table = Cart((ring, 2, 100m), (Variant("Order pin", 50m, 9), 1, 50m));
         cart.addShippingAndCreditCard(table, 0, 0, 0, "25/12/2030");
         var result = Db.Result();
         cart.generateOrder(table, "GA", ref result, out string orderNo);
@@ -68,6 +69,7 @@ public class CustomerSiteTests
         Assert.Equal(new[] { 250m, 10m, 19.20m, 259.20m }, new[] { order["Total"], order["Discount"], order["Tax"], order["TotalPrice"] }.Select(Convert.ToDecimal));
         Assert.Equal(new DateTime(2030, 12, 25), order["DeliveryDate"]);
         Assert.Equal(2, Db.Rows("SELECT * FROM OrderDetails WHERE OrderId=" + order["Id"]).Rows.Count);
+        Assert.Equal("You can buy only 7 quantity of this product.\n", cart.checkAvailableQuantities(ring.ToString(), 8));
 
         long orders = Convert.ToInt64(Db.Scalar("SELECT COUNT(*) FROM [Order]"));
         cart.generateOrder(cart.createCartTable(), "GA", ref result, out orderNo);
@@ -103,11 +105,18 @@ public class CustomerSiteTests
         var user = new bllCheckOut.structUser { firstName = "Nina", LastName = "New", EmailAddress = "nina@example.com", Password = "pw", City = "Atlanta", State = "GA" };
         checkout.saveUser(user, ref result, out int userId);
         Assert.True(userId > 0);
-        Assert.True(checkout.isEmailExists("nina@example.com", userId, ref result));
+        Assert.False(checkout.isEmailExists("nina@example.com", userId, ref result));
+        Assert.True(checkout.isEmailExists("nina@example.com", 0, ref result));
+        Assert.True(checkout.isEmailExists("nina@example.com", userId + 1, ref result));
         user.Id = userId;
         user.City = "Savannah";
+        user.EmailAddress = user.LoginId = "nina.new@example.com";
+        user.Password = "Snow\\flake9";
         checkout.saveUser(user, ref result, out int same);
         Assert.Equal(userId, same);
+        var users = new bllCreateUser();
+        Assert.True(users.isAuthenticate("nina.new@example.com", "Snow\\flake9", true, ref result));
+        Assert.False(users.isAuthenticate("nina.new@example.com", "false", true, ref result));
         Assert.Equal("Savannah", checkout.getUserDetails(userId, ref result).Tables[0].Rows[0]["City"]);
         checkout.saveUser(new bllCheckOut.structUser { firstName = "Gus", EmailAddress = "guest@example.com" }, true, ref result, out int guestId);
         Assert.Equal("Y", Db.Scalar("SELECT IsGuest FROM [User] WHERE Id=" + guestId));
@@ -132,7 +141,7 @@ public class CustomerSiteTests
         var feedback = new bllFeedbackListing();
         var result = Db.Result();
         feedback.insertCustomerFeedback(productId, 5, "Lovely", "Shines", (int)userId, ref result);
-        feedback.insertCustomerFeedback(productId, 3, "Fine", "Small", (int)userId, ref result);
+        feedback.insertCustomerFeedback(productId, 3, "Fine", "Small – worth €845", (int)userId, ref result);
         Assert.True(feedback.isProdFeedbackPosted(productId, (int)userId));
         Assert.False(feedback.isProdFeedbackPosted(productId, 0));
         Assert.Equal(2, feedback.getAllFeedbacks(0, productId, "N", ref result).Tables[0].Rows.Count);
@@ -142,6 +151,7 @@ public class CustomerSiteTests
         feedback.ApproveCustFeedback((int)id, "Y", ref result);
         DataRow approved = feedback.getAllFeedbacks(0, productId, "Y", ref result).Tables[0].Rows.Cast<DataRow>().Single();
         Assert.Equal("Cora Buyer", approved["Name"]);
+        Assert.Equal("Small – worth €845", approved["Feedback"]);
         Assert.Equal(DateTime.Now.ToString("MM/dd/yyyy"), approved["CreatedOn"]);
 
         feedback.deleteFeedback(id.ToString(), ref result);

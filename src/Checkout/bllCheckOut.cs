@@ -86,7 +86,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.Checkout
                 dsResult = dbAccess.RunSQLReturnDS(sSQL);
                 if (dsResult != null && dsResult.Tables[0].Rows.Count > 0)
                 {
-                    if (dsResult.Tables[0].Rows[0]["Id"].ToString() == userId.ToString())
+                    if (dsResult.Tables[0].Rows[0]["Id"].ToString() != userId.ToString())
                     {
                         return true;
                     }
