@@ -26,6 +26,7 @@ for _ in $(seq 30); do (echo >/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sl
 mkdir -p "$run/mail/tmp" "$run/mail/new" "$run/mail/cur"
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox "$run/mail" &
 pids+=($!)
+for _ in $(seq 30); do (echo >/dev/tcp/127.0.0.1/25) 2>/dev/null && break; sleep 1; done
 export SHOP_MAILBOX="$run/mail/new"
 
 if [ "$mode" = example ]; then
