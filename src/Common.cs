@@ -106,6 +106,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer
                     result = true;
                 else
                     result = false;
+                dr.Close();
             }
             catch (Exception ex)
             {

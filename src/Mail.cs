@@ -103,10 +103,11 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer
                 mailMessage.IsBodyHtml = true;
                 SmtpClient smtpClient = new SmtpClient(SmtpSettings.MailServer, SmtpSettings.MailPort);
                 smtpClient.Credentials = GetCredentials(SmtpSettings);
-                Object userState = mailMessage;
-                smtpClient.SendAsync(mailMessage, userState);
+                smtpClient.Send(mailMessage);
+                mailMessage.Dispose();
+                smtpClient.Dispose();
             }
-            catch (System.Web.HttpException ex)
+            catch (Exception ex)
             {
                 appResultSet.success = false;
                 appResultSet.message = ex.Message;
@@ -139,10 +140,11 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer
                 mailMessage.IsBodyHtml = true;
                 SmtpClient smtpClient = new SmtpClient(SmtpSettings.MailServer, SmtpSettings.MailPort);
                 smtpClient.Credentials = GetCredentials(SmtpSettings);
-                Object userState = mailMessage;
-                smtpClient.SendAsync(mailMessage, userState);
+                smtpClient.Send(mailMessage);
+                mailMessage.Dispose();
+                smtpClient.Dispose();
             }
-            catch (System.Web.HttpException ex)
+            catch (Exception ex)
             {
                 appResultSet.success = false;
                 appResultSet.message = ex.Message;

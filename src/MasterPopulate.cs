@@ -45,7 +45,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }

@@ -42,6 +42,10 @@ public class CatalogueTests
         Assert.Equal("Category", list.Items[0].Text);
         Assert.Equal("0", list.Items[0].Value);
         Assert.Contains(list.Items.Cast<ListItem>(), i => i.Text == "Anklets");
+
+        Db.Exec("RENAME TABLE Category TO CategoryAway");
+        try { Assert.ThrowsAny<Exception>(() => new MasterPopulate().populateCategory(new DropDownList())); }
+        finally { Db.Exec("RENAME TABLE CategoryAway TO Category"); }
     }
 
     [Fact]

@@ -123,8 +123,9 @@ public class CustomerSiteTests
 
         var address = new bllCheckOut.structUser { firstName = "Nina", LastName = "New", AddressLine1 = "1 Peach St", City = "Macon", UserId = userId };
         checkout.saveShippingAddress(address, false, ref result, out int shippingId);
-        checkout.saveCreditCard(new bllCheckOut.structCreditCard { CardHolderName = "NINA NEW", CardNumber = "4111", UserId = userId }, ref result, out int cardId);
+        checkout.saveCreditCard(new bllCheckOut.structCreditCard { CardHolderName = "NINA NEW", CardNumber = "4111", CVVCode = "123", UserId = userId }, ref result, out int cardId);
         Assert.True(result.success);
+        Assert.Equal(DBNull.Value, Db.Scalar("SELECT CVVCode FROM CreditCard WHERE Id=" + cardId));
         DataSet billing = checkout.getUserDetailsForBilling(userId, shippingId, cardId, ref result);
         Assert.Equal("Nina", billing.Tables[0].Rows[0]["FirstName"]);
         Assert.Equal("Macon", billing.Tables[1].Rows[0]["City"]);

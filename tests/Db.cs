@@ -1,7 +1,12 @@
 using System;
 using System.Data;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Net.NetworkInformation;
 using DataAccess;
 using DORROVIA.OBDEREL.BusinessLogicLayer;
+using Xunit;
 
 /// <summary>Test helper: sets rows up and reads them back through DBAccess, as the library does.</summary>
 public static class Db
@@ -17,6 +22,26 @@ public static class Db
     public static long LastId(string table) { return Convert.ToInt64(Scalar("SELECT MAX(Id) FROM " + table)); }
 
     public static Common.AppResultSet Result() { return new Common.AppResultSet(); }
+
+    /// <summary>Runs the call three times and fails when it leaves connections to the server open.</summary>
+    public static void ClosesItsConnections(Action call)
+    {
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        int before = Connections();
+        for (int i = 0; i < 3; i++)
+            call();
+        int after = Connections();
+        Assert.True(after <= before, (after - before) + " connection(s) left open");
+    }
+
+    /// <summary>This program's open connections to the server (the port of its connection string).</summary>
+    private static int Connections()
+    {
+        string server = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["ConnectionString"].ConnectionString).DataSource;
+        int port = int.Parse(server.Substring(server.IndexOf(',') + 1));
+        return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Count(c => c.RemoteEndPoint.Port == port && c.State == TcpState.Established);
+    }
 }
 
 /// <summary>Test helper: the host's part, HttpContext.Current with a session, as ASP.NET sets it for a page.</summary>

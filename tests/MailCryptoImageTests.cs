@@ -36,6 +36,11 @@ public class MailCryptoImageTests
 
         new Mail { MailTo = "buyer@example.com", MailSubject = "Reply", MailBody = "Price" }.SendMail(ref result, "sales@example.com");
         Assert.Contains("X-MailFrom: sales@example.com", Delivered("Reply"));
+
+        new Mail { MailTo = "josé@example.com", MailSubject = "Refused", MailBody = "Hi" }.SendMail(ref result);
+        Assert.False(result.success);
+        new Mail { MailTo = "not an address", MailSubject = "Malformed", MailBody = "Hi" }.SendMail(ref result, "sales@example.com");
+        Assert.False(result.success);
     }
 
     [Fact]

@@ -340,7 +340,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.Checkout
                 sqlParameters[4].Value = stCC.CardNumber;
                 sqlParameters[5].Value = stCC.ExpirationMonth;
                 sqlParameters[6].Value = stCC.ExpirationYear;
-                sqlParameters[7].Value = stCC.CVVCode;
+                sqlParameters[7].Value = DBNull.Value; // the security code is never stored
                 sqlParameters[8].Value = stCC.UserId;
                 sqlParameters[9].Direction = ParameterDirection.Output;
 
