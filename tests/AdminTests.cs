@@ -134,6 +134,7 @@ public class AdminTests
         customers.setActiveInactiveCustomer(ref result, (int)id);
         Assert.True(result.success);
         Assert.Equal(0, Db.Scalar("SELECT Status FROM [User] WHERE Id=" + id));
+        Db.ClosesItsConnections(() => customers.setActiveInactiveCustomer(ref result, (int)id));
         customers.DeleteCustomer(ref result, (int)id);
         Assert.Empty(Db.Rows("SELECT Id FROM [User] WHERE Id=" + id).Rows);
 
@@ -141,6 +142,7 @@ public class AdminTests
         fresh.DeleteCustomer(ref result, -5);
         Assert.False(result.success);
         Assert.Equal(Db.Problem, result.message);
+        Db.ClosesItsConnections(() => fresh.DeleteCustomer(ref result, -5));
     }
 
     [Fact]
@@ -166,5 +168,6 @@ public class AdminTests
         Assert.Equal("Athens", row["City"]);
         account.setCustomerAccountDetails(ref result, "-1");
         Assert.False(result.success);
+        Db.ClosesItsConnections(() => account.setCustomerAccountDetails(ref result, id.ToString()));
     }
 }

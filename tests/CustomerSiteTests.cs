@@ -145,7 +145,12 @@ public class CustomerSiteTests
         feedback.insertCustomerFeedback(productId, 3, "Fine", "Small – worth €845", (int)userId, ref result);
         Assert.True(feedback.isProdFeedbackPosted(productId, (int)userId));
         Assert.False(feedback.isProdFeedbackPosted(productId, 0));
-        Assert.Equal(2, feedback.getAllFeedbacks(0, productId, "N", ref result).Tables[0].Rows.Count);
+        Assert.True(feedback.IsExistRecordForSingleColumn("CustomerFeedback", "Heading", "Fine", ref result, "ProductId=" + productId));
+        Assert.False(feedback.IsExistRecordForSingleColumn("CustomerFeedback", "Heading", "Fine", ref result, "ProductId=0"));
+        Db.ClosesItsConnections(() => feedback.IsExistRecordForSingleColumn("CustomerFeedback", "Heading", "Fine", ref result, "1=1"));
+        Db.Exec("UPDATE CustomerFeedback SET CreatedOn='2023-12-01' WHERE Heading='Lovely' AND ProductId=" + productId);
+        Db.Exec("UPDATE CustomerFeedback SET CreatedOn='2024-01-05' WHERE Heading='Fine' AND ProductId=" + productId);
+        Assert.Equal(new[] { "01/05/2024", "12/01/2023" }, feedback.getAllFeedbacks(0, productId, "N", ref result).Tables[0].Rows.Cast<DataRow>().Select(r => r["CreatedOn"].ToString()));
         Assert.Single(feedback.getAllFeedbacks(1, productId, "", ref result).Tables[0].Rows);
 
         long id = Db.LastId("CustomerFeedback");
@@ -153,7 +158,7 @@ public class CustomerSiteTests
         DataRow approved = feedback.getAllFeedbacks(0, productId, "Y", ref result).Tables[0].Rows.Cast<DataRow>().Single();
         Assert.Equal("Cora Buyer", approved["Name"]);
         Assert.Equal("Small – worth €845", approved["Feedback"]);
-        Assert.Equal(DateTime.Now.ToString("MM/dd/yyyy"), approved["CreatedOn"]);
+        Assert.Equal("01/05/2024", approved["CreatedOn"]);
 
         feedback.deleteFeedback(id.ToString(), ref result);
         Assert.Single(feedback.getAllFeedbacks(0, productId, "", ref result).Tables[0].Rows);

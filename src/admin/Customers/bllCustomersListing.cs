@@ -18,9 +18,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
     {
 
         /// <summary>
-        /// An instance field, not a local: after one successful call it keeps its non-"0" value, so
-        /// a later call on the same object whose procedure returns no row is still reported as a
-        /// success.
+        /// The first value the last call's procedure returned; each call starts it at "0".
         /// </summary>
         private String Sucess = "0";
 
@@ -66,8 +64,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
 
         /// <summary>
         /// Call type 2 toggles or sets the customer's active state in the procedure; the first
-        /// column of the first row decides success, where "0" or no row on a fresh object means
-        /// failure.
+        /// column of the first row decides success, where "0" or no row means failure.
         /// </summary>
         public void setActiveInactiveCustomer(ref Common.AppResultSet appResultSet, Int32 Id)
         {
@@ -75,6 +72,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
             {
                 objData = new DBAccess();
                 appResultSet.success = true;
+                Sucess = "0";
                 dr = objData.RunSPReturnDR("sp_CustomerInfo"
                                                     , new SqlParameter("@CallType", 2)
                                                     , new SqlParameter("@CustomerId", Id)
@@ -99,6 +97,10 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
                 appResultSet.success = false;
                 appResultSet.message = ex.Message;
             }
+            finally
+            {
+                if (dr != null) dr.Close();
+            }
         }
 
         /// <summary>
@@ -111,6 +113,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
             {
                 objData = new DBAccess();
                 appResultSet.success = true;
+                Sucess = "0";
 
                 dr = objData.RunSPReturnDR("sp_CustomerInfo"
                                                     , new SqlParameter("@CallType", 3)
@@ -135,6 +138,10 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
             {
                 appResultSet.success = false;
                 appResultSet.message = ex.Message;
+            }
+            finally
+            {
+                if (dr != null) dr.Close();
             }
         }
 

@@ -366,8 +366,6 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
             try
             {
 
-                // The reader is neither closed nor disposed here; whatever DBAccess does with its
-                // connection decides when it is released.
                 SqlDataReader dr = objData.RunSPReturnDR("sp_CustomerInfo"
                                                         , new SqlParameter("@CallType", 6)
                                                         , new SqlParameter("@CustomerId", CustomerID)
@@ -395,6 +393,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
                         strParms = dr[0].ToString();
                     }
                 }
+                dr.Close();
 
                 // This check runs after the reader, so a procedure that runs but returns 0 or
                 // nothing still reports failure with a fixed message instead of an exception.

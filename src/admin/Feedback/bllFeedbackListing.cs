@@ -30,7 +30,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Feedback
 			{
 				sql += " AND ProductId=" + productId;
 			}
-			sql += " ORDER BY CreatedOn DESC";
+			sql += " ORDER BY CF.CreatedOn DESC";
 			
 			DBAccess dba = new DBAccess();
 			DataSet ds = new DataSet();
@@ -122,6 +122,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Feedback
                 }
                 else
                     isRecordExist = false;
+                dr.Close();
             }
             catch (Exception ex)
             {
@@ -147,7 +148,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Feedback
             }
             catch (Exception)
             {
-                return false;
+                throw;
             }
 
             return false;
