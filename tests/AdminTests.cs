@@ -80,6 +80,8 @@ public class AdminTests
         int role = (int)Db.LastId("UserRoles");
         Db.Exec("INSERT INTO ActionRights (Name, PageName, RightCategory, IsActive) VALUES ('Orders', 'orders.aspx', 'Sales', 1)");
         long right = Db.LastId("ActionRights");
+        Db.Exec("INSERT INTO ActionRights (Name, PageName, RightCategory, IsActive) VALUES ('Returns', 'returns.aspx', 'Sales', 1)");
+        long other = Db.LastId("ActionRights");
         Db.Exec("INSERT INTO [User] (FirstName, LoginId, RoleId) VALUES ('Rhea', 'rhea', " + role + ")");
         int userId = (int)Db.LastId("[User]");
         var rights = new bllApplyRights();
@@ -100,6 +102,13 @@ public class AdminTests
         rights.DeleteRoleRights(userId, "U", ref result);
         rights.saveUserRights(userId, right.ToString(), edit, ref result);
         Assert.Single(rights.FetchAllRights(userId, "U", "", ref result).Tables[0].Rows);
+
+        rights.DeleteRoleRights(userId, "U", ref result);
+        rights.saveUserRights(userId, right + "," + other, add + "," + edit, ref result);
+        Assert.Equal(new[] { "Orders/Add", "Returns/Edit" }, rights.FetchAllRights(userId, "U", "", ref result).Tables[0].Rows.Cast<DataRow>().Select(r => r["RightsName"] + "/" + r["ActionName"]));
+        rights.DeleteRoleRights(role, "R", ref result);
+        rights.saveRoleRights(role, right + "," + other, edit + "," + add, 1000, ref result);
+        Assert.Equal(new[] { "Orders/Edit", "Returns/Add" }, rights.FetchAllRights(role, "R", "", ref result).Tables[0].Rows.Cast<DataRow>().Select(r => r["RightsName"] + "/" + r["ActionName"]));
 
         rights.DeleteRoleRights(role, "R", ref result);
         Assert.Empty(rights.getUserRoleRights(role, "R", ref result).Tables[0].Rows);

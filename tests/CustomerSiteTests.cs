@@ -221,6 +221,9 @@ public class CustomerSiteTests
         Assert.True(users.isAuthenticateOnlyUser("login@example.com", "right", true, ref result));
         Assert.False(users.isLocked("login@example.com", "right", true, ref result));
         Assert.True(users.isLocked("login@example.com", "wrong", true, ref result));
+        Db.ClosesItsConnections(() => users.isAuthenticate("login@example.com", "right", true, ref result));
+        Db.ClosesItsConnections(() => users.isAuthenticateOnlyUser("login@example.com", "right", true, ref result));
+        Db.ClosesItsConnections(() => users.isLocked("login@example.com", "right", true, ref result));
 
         for (int i = 0; i < 4; i++)
             users.UpdateUserBadTrial("login@example.com", "", true, ref result);

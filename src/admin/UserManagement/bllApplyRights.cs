@@ -214,6 +214,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                 // null ActionIds throws here and is reported through appResultSet, and an empty
                 // string still yields one call with an empty action id.
                 string[] strRightsIds = ActionIds.Split(',');
+                string[] rights = rightsIds.Split(',');
                 for (int i = 0; i < strRightsIds.Length; i++)
                 {
                     SqlParameter[] arParms = new SqlParameter[] {
@@ -226,9 +227,8 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
 		            };
                     arParms[0].Value = 2;
                     arParms[1].Value = RoleId;
-                    // The whole rightsIds string is passed unchanged on every call, so only the
-                    // action id varies across the loop.
-                    arParms[2].Value = rightsIds;
+                    // The i-th right goes with the i-th action; a single right goes with every action.
+                    arParms[2].Value = rights.Length > 1 ? rights[i] : rightsIds;
                     arParms[3].Value = strRightsIds[i];
                     arParms[4].Value = 'R';
                     arParms[5].Value = userid;
@@ -271,6 +271,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                 // Same per-action split as saveRoleRights, but with type 'U' and no closing 'A'
                 // call.
                 string[] strRightsIds = ActionIds.Split(',');
+                string[] rights = rightsIds.Split(',');
                 for (int i = 0; i < strRightsIds.Length; i++)
                 {
                     SqlParameter[] arParms = new SqlParameter[] {
@@ -285,7 +286,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                     // The user id fills both the role-id slot and the user-id slot, since rights
                     // type 'U' marks the row as belonging to a user.
                     arParms[1].Value = UserId;
-                    arParms[2].Value = rightsIds;
+                    arParms[2].Value = rights.Length > 1 ? rights[i] : rightsIds;
                     arParms[3].Value = strRightsIds[i];
                     arParms[4].Value = 'U';
                     arParms[5].Value = UserId;

@@ -290,6 +290,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                 {
                     resultSet = false;
                 }
+                _sdr.Close();
             }
             catch (Exception ex)
             {
@@ -326,6 +327,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                 {
                     resultSet = false;
                 }
+                _sdr.Close();
             }
             catch (Exception ex)
             {
@@ -363,6 +365,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                 {
                     resultSet = true;
                 }
+                _sdr.Close();
             }
             catch (Exception ex)
             {
