@@ -97,6 +97,9 @@ public class CatalogueTests
         int a = Category("Edit A"), b = Category("Edit B");
         products.saveProductCategory(id, a + "," + b, 1000, ref result);
         Assert.Equal(new long[] { a, b }, products.getProductCategory(id, ref result).Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r[0])).OrderBy(x => x));
+        products.saveProductCategory(id, a + ",x", 1000, ref result);
+        Assert.False(result.success);
+        Assert.Equal(new long[] { a, b }, products.getProductCategory(id, ref result).Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r[0])).OrderBy(x => x));
         DataSet details = products.getProductDetails(id, ref result, "General");
         Assert.Equal("Edited ring", details.Tables[0].Rows[0]["Name"]);
         Assert.Equal(2, details.Tables[1].Rows.Count);
@@ -165,6 +168,18 @@ public class CatalogueTests
         DataRow report = new bllInventoryRpt().getAllProducts(ref result).Tables[0].Rows.Cast<DataRow>().Single(r => r["Name"].ToString() == "Bare ring");
         Assert.Equal(7L, report["CurrentStock"]);
         Assert.Equal(5m, Convert.ToDecimal(report["VariantQuantity"]));
+
+        int ordered = Product("Ordered ring", 1m);
+        Db.Exec("INSERT INTO ProductImage (ProductId, Name) VALUES (" + ordered + ", 'ordered.jpg')");
+        Db.Exec("CREATE TABLE ProductReference (ProductId BIGINT, FOREIGN KEY (ProductId) REFERENCES Product(Id))");
+        try
+        {
+            Db.Exec("INSERT INTO ProductReference VALUES (" + ordered + ")");
+            listing.deleteProduct(ordered.ToString(), ref result);
+        }
+        finally { Db.Exec("DROP TABLE ProductReference"); }
+        Assert.False(result.success);
+        Assert.Single(Db.Rows("SELECT Id FROM ProductImage WHERE ProductId=" + ordered).Rows);
 
         listing.deleteProduct(bare, category, ref result);
         Assert.Empty(listing.getAllProducts(category, ref result).Tables[0].Rows);

@@ -19,6 +19,9 @@ public class CommonTests
         Assert.False(product.IsExistRecordForSingleColumn("Category", "Name", "O'Brien", ref result));
         Assert.False(product.IsExistRecordForSingleColumn("Category", "Name", "Rings\\Bands", ref result, "Id<>" + id));
         Assert.True(result.success);
+        Db.ClosesItsConnections(() => common.IsExistRecord("Category", "Name", "Rings\\Bands", ref result, "1=1"));
+        Db.ClosesItsConnections(() => product.IsExistRecordForSingleColumn("Category", "Name", "Rings\\Bands", ref result));
+        Db.ClosesItsConnections(() => product.IsExistRecordForSingleColumn("Category", "Name", "Rings\\Bands", ref result, "1=1"));
     }
 
     [Fact]

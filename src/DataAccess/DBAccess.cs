@@ -88,6 +88,28 @@ namespace DataAccess
             Execute(CreateCommand(sql, CommandType.Text, null));
         }
 
+        /// <summary>Runs the statements on one connection, all or none.</summary>
+        public void RunSQLInTransaction(params string[] sql)
+        {
+            using (SqlConnection connection = new SqlConnection(ConnectionString))
+            {
+                connection.Open();
+                SqlTransaction transaction = connection.BeginTransaction();
+                try
+                {
+                    foreach (string text in sql)
+                        using (SqlCommand command = new SqlCommand(text, connection, transaction))
+                            command.ExecuteNonQuery();
+                    transaction.Commit();
+                }
+                catch
+                {
+                    transaction.Rollback();
+                    throw;
+                }
+            }
+        }
+
         public DataSet RunSQLReturnDS(string sql)
         {
             return Fill(CreateCommand(sql, CommandType.Text, null));

@@ -1,6 +1,6 @@
 // Stand-in for SQL Server, which can't be had here. It listens on 127.0.0.1, speaks the part of
 // TDS 7.4 that the library's System.Data.SqlClient uses (pre-login, login, SQL batches, RPC calls of
-// stored procedures) and hands every statement to MariaDB, where the shop's schema and procedures
+// stored procedures, local transactions) and hands every statement to MariaDB, where the shop's schema and procedures
 // live. It holds no procedure bodies and no answers of its own.
 // Usage: SqlServer <port> <MariaDB connection string>
 using System.Net;
@@ -39,6 +39,7 @@ namespace SqlServerStandIn
         private readonly NetworkStream stream;
         private readonly string mariaDb;
         private MySqlConnection db;
+        private long transactions;
 
         public Session(TcpClient client, string mariaDb)
         {
@@ -66,6 +67,7 @@ namespace SqlServerStandIn
                             Send(Batch(Encoding.Unicode.GetString(message, start, message.Length - start)));
                             break;
                         case 0x03: Send(Rpc(new Reader(message, SkipHeaders(message)))); break;
+                        case 0x0E: Send(Transaction(new Reader(message, SkipHeaders(message)).UShort())); break;
                         case 0x06: var w = new Tokens(); w.Done(0xFD, 0x20, 0); Send(w); break;
                         default: var d = new Tokens(); d.Done(0xFD, 0, 0); Send(d); break;
                     }
@@ -198,6 +200,29 @@ namespace SqlServerStandIn
                 using var reader = command.ExecuteReader();
                 WriteResults(w, reader, 0xFD);
                 w.Done(0xFD, 0x10, Math.Max(reader.RecordsAffected, 0));
+            }
+            catch (MySqlException e)
+            {
+                w.Error(50000, e.Message);
+                w.Done(0xFD, 0x02, 0);
+            }
+            return w;
+        }
+
+        /// <summary>A transaction manager request: begin (5), commit (7) or roll back (8) MariaDB's transaction.</summary>
+        private Tokens Transaction(int request)
+        {
+            var w = new Tokens();
+            try
+            {
+                using (var command = new MySqlCommand(request == 5 ? "START TRANSACTION" : request == 7 ? "COMMIT" : "ROLLBACK", db))
+                    command.ExecuteNonQuery();
+                byte[] none = new byte[0];
+                if (request == 5)
+                    w.EnvChange(8, BitConverter.GetBytes(++transactions), none);
+                else
+                    w.EnvChange((byte)(request == 7 ? 9 : 10), none, BitConverter.GetBytes(transactions));
+                w.Done(0xFD, 0, 0);
             }
             catch (MySqlException e)
             {
@@ -398,6 +423,18 @@ namespace SqlServerStandIn
             Byte(type);
             BVarChar(value);
             Byte(0);
+        }
+
+        /// <summary>An ENVCHANGE whose values are B_VARBYTE (the transaction descriptors).</summary>
+        public void EnvChange(byte type, byte[] newValue, byte[] oldValue)
+        {
+            Byte(0xE3);
+            Short(1 + 1 + newValue.Length + 1 + oldValue.Length);
+            Byte(type);
+            Byte((byte)newValue.Length);
+            Bytes(newValue);
+            Byte((byte)oldValue.Length);
+            Bytes(oldValue);
         }
 
         public void EnvChangeCollation()

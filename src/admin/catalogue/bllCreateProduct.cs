@@ -263,6 +263,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.catalogue
                 DBAccess objDb = new DBAccess();
 
                 string[] category = categoryIds.Split(',');
+                int[] categoryId = Array.ConvertAll(category, id => Convert.ToInt32(id));
 
                 if (category.Length > 0)
                 {
@@ -277,7 +278,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.catalogue
                                                new SqlParameter("@User_Id",SqlDbType.BigInt,100)};
                     sqlparam[0].Value = 2;
                     sqlparam[1].Value = productId;
-                    sqlparam[2].Value = Convert.ToInt32(category[i]);
+                    sqlparam[2].Value = categoryId[i];
                     sqlparam[3].Value = userId;
                     objDb.RunSP("InsertUpdateProductCategory", sqlparam);
                 }
@@ -599,6 +600,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.catalogue
                     IsExist = true;
                 else
                     IsExist = false;
+                objDr.Close();
 
             }
             catch (Exception exp)
@@ -626,6 +628,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.catalogue
                     IsExist = true;
                 else
                     IsExist = false;
+                objDr.Close();
 
             }
             catch (Exception exp)

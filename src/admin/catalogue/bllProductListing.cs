@@ -300,9 +300,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.catalogue
             DBAccess db = new DBAccess();
             try
             {
-                db.RunSQL(strSQLImage);
-                db.RunSQL(strSQLCate);
-                db.RunSQL(strSQL);
+                db.RunSQLInTransaction(strSQLImage, strSQLCate, strSQL);
             }
             catch (Exception ex)
             {
