@@ -1,7 +1,7 @@
 // Stand-in for SQL Server, which can't be had here. It listens on 127.0.0.1, speaks the part of
 // TDS 7.4 that the library's System.Data.SqlClient uses (pre-login, login, SQL batches, RPC calls of
-// stored procedures, local transactions) and hands every statement to MariaDB, where the shop's schema and procedures
-// live. It holds no procedure bodies and no answers of its own.
+// stored procedures, local transactions) and hands every statement to MariaDB, where the shop's
+// schema and procedures live. It holds no procedure bodies and no answers of its own.
 // Usage: SqlServer <port> <MariaDB connection string>
 using System.Net;
 using System.Net.Sockets;
