@@ -213,9 +213,9 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                 // ActionIds is split on commas and each piece becomes one stored-procedure call; a
                 // null ActionIds throws here and is reported through appResultSet, and an empty
                 // string still yields one call with an empty action id.
-                string[] strRightsIds = ActionIds.Split(',');
+                string[] strActionIds = ActionIds.Split(',');
                 string[] rights = rightsIds.Split(',');
-                for (int i = 0; i < strRightsIds.Length; i++)
+                for (int i = 0; i < strActionIds.Length; i++)
                 {
                     SqlParameter[] arParms = new SqlParameter[] {
 					    new SqlParameter("@Call_Type",SqlDbType.BigInt,1000),
@@ -229,7 +229,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                     arParms[1].Value = RoleId;
                     // The i-th right goes with the i-th action; a single right goes with every action.
                     arParms[2].Value = rights.Length > 1 ? rights[i] : rightsIds;
-                    arParms[3].Value = strRightsIds[i];
+                    arParms[3].Value = strActionIds[i];
                     arParms[4].Value = 'R';
                     arParms[5].Value = userid;
                     objDBA.RunSP("InsUpdUserRoleRights", arParms);
@@ -270,9 +270,9 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                 DataAccess.DBAccess objDBA = new DataAccess.DBAccess();
                 // Same per-action split as saveRoleRights, but with type 'U' and no closing 'A'
                 // call.
-                string[] strRightsIds = ActionIds.Split(',');
+                string[] strActionIds = ActionIds.Split(',');
                 string[] rights = rightsIds.Split(',');
-                for (int i = 0; i < strRightsIds.Length; i++)
+                for (int i = 0; i < strActionIds.Length; i++)
                 {
                     SqlParameter[] arParms = new SqlParameter[] {
 					    new SqlParameter("@Call_Type",SqlDbType.BigInt,1000),
@@ -287,7 +287,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.UserManagement
                     // type 'U' marks the row as belonging to a user.
                     arParms[1].Value = UserId;
                     arParms[2].Value = rights.Length > 1 ? rights[i] : rightsIds;
-                    arParms[3].Value = strRightsIds[i];
+                    arParms[3].Value = strActionIds[i];
                     arParms[4].Value = 'U';
                     arParms[5].Value = UserId;
                     objDBA.RunSP("InsUpdUserRoleRights", arParms);
