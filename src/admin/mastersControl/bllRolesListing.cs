@@ -115,13 +115,13 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl
                 return;
             }
 
-            string strDel = "UPDATE UserRoles SET Status = CASE WHEN Status=0 THEN 1 ELSE 0 END WHERE Id =" + lngId;
+            string strSQL = "UPDATE UserRoles SET Status = CASE WHEN Status=0 THEN 1 ELSE 0 END WHERE Id =" + lngId;
             DataAccess.DBAccess objData = new DBAccess();
 
 
             try
             {
-                objData.RunSQL(strDel);
+                objData.RunSQL(strSQL);
             }
             catch (Exception ex)
             {
