@@ -359,7 +359,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
 
             // Stays "0" unless the procedure returns a row, so an empty result is treated as a
             // failed save just like an explicit 0.
-            String strParms = "0";
+            String strResult = "0";
             DBAccess objData = new DBAccess();
             appResultSet.success = true;
 
@@ -390,14 +390,14 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.Customers
                     {
                         // Only the first column of the first row is read; any value other than the
                         // string "0" counts as success, for example "1" or a new id.
-                        strParms = dr[0].ToString();
+                        strResult = dr[0].ToString();
                     }
                 }
                 dr.Close();
 
                 // This check runs after the reader, so a procedure that runs but returns 0 or
                 // nothing still reports failure with a fixed message instead of an exception.
-                if (strParms == "0")
+                if (strResult == "0")
                 {
                     appResultSet.success = false;
                     appResultSet.message = "Some problem has occur in save your data";
