@@ -89,7 +89,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer
             appResultSet.success = true;
             SqlDataReader dr;
             DBAccess db = new DBAccess();
-            string strSQL,checkingResult="";
+            string strSQL;
             bool result=false;
             if (value == null || value == "")
             {
