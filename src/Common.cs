@@ -51,7 +51,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer
                                                     ? imageSize.Width : imageSize.Height;
 
                 double imageScale = maxSize > imageMaxSize
-                    ? imageMaxSize * (double)1 / maxSize : 1;
+                    ? imageMaxSize * 1.0 / maxSize : 1;
                 height = (int)(height * imageScale);
                 width = (int)(width * imageScale);
 
