@@ -14,7 +14,7 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl
 {
     public class bllDiamondAttribute
     {
-		public void saveAttribute(StructAttribute strAttribute, ref AppResultSet appResultSet)
+		public void saveAttribute(StructAttribute stAttribute, ref AppResultSet appResultSet)
 		{
 			appResultSet.success = true;
 			
@@ -25,11 +25,11 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl
 				// build sql params
 				SqlParameter[] sqlParameters = new SqlParameter[5]; 
 
-				sqlParameters[0] = new SqlParameter("@Call_Type", strAttribute.Call_Type);
-				sqlParameters[1] = new SqlParameter("@ID", strAttribute.ID);
-				sqlParameters[2] = new SqlParameter("@User_ID", strAttribute.UserId);
-				sqlParameters[3] = new SqlParameter("@Name", strAttribute.Name);
-				sqlParameters[4] = new SqlParameter("@Attribute_ID", strAttribute.AttributeID);
+				sqlParameters[0] = new SqlParameter("@Call_Type", stAttribute.Call_Type);
+				sqlParameters[1] = new SqlParameter("@ID", stAttribute.ID);
+				sqlParameters[2] = new SqlParameter("@User_ID", stAttribute.UserId);
+				sqlParameters[3] = new SqlParameter("@Name", stAttribute.Name);
+				sqlParameters[4] = new SqlParameter("@Attribute_ID", stAttribute.AttributeID);
 			
 				dbAccess.RunSP("InsUpdAttribute", sqlParameters);
 			}
@@ -102,8 +102,8 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl
 		{
 			appResultSet.success = true;
 
-			// create dataset
-			DataTable dsResult = new DataTable();
+			// create datatable
+			DataTable dtResult = new DataTable();
 
 			// create class instance
 			DBAccess dbAccess = new DBAccess();
@@ -116,14 +116,14 @@ namespace DORROVIA.OBDEREL.BusinessLogicLayer.admin.mastersControl
 
 			try
 			{
-				dsResult = dbAccess.RunSQLReturnDataTable(sSQL);
+				dtResult = dbAccess.RunSQLReturnDataTable(sSQL);
 			}
 			catch (Exception ex)
 			{
 				appResultSet.success = false;
 				appResultSet.message = ex.Message;
 			}
-			return dsResult;
+			return dtResult;
 		}
 
 		public DataSet getAttribute(ref AppResultSet appResultSet, int id, int attributeID)
